@@ -200,7 +200,7 @@ public class InGameUIManager : MonoBehaviour
                 for (int i = 0; i < (scoreBarCount - 1); i++)
                 {
                     scoreBarTexts[i].text = string.Format(scoreBoardTextFormat, i + 1, mFFAOrderedPlayerList[i].name, mFFAOrderedPlayerList[i].currentScore);
-                    if (mFFAOrderedPlayerList[i].playerType == PlayerController.PlayerType.Main)
+                    if (mFFAOrderedPlayerList[i].playerType == PlayerController.PlayerType.Player)
                     {
                         mIsUsing = true;
                         scoreBarTexts[i].color = Color.green;
@@ -230,7 +230,7 @@ public class InGameUIManager : MonoBehaviour
                 for (int i = 0; i < (scoreBarCount - 1); i++)
                 {
                     scoreBarTexts[i].text = string.Format(scoreBoardTextFormat, i + 1, mTeamOrderedPlayerList[i].name, mTeamOrderedPlayerList[i].currentScore);
-                    if (mTeamOrderedPlayerList[i].playerType == PlayerController.PlayerType.Main)
+                    if (mTeamOrderedPlayerList[i].playerType == PlayerController.PlayerType.Player)
                     {
                         mIsUsing2 = true;
                         scoreBarTexts[i].color = Color.green;

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class FontsPanelContentData
+{
+    public ItemInShop[] fontItems;
+}

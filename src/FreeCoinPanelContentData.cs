@@ -1,0 +1,5 @@
+[System.Serializable]
+public class FreeCoinPanelContentData
+{
+    public FreeCoinItem[] freeCoinItem;
+}

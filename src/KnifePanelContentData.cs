@@ -1,0 +1,5 @@
+[System.Serializable]
+public class KnifePanelContentData
+{
+    public ItemInShop[] knifeItems;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class SkinsPanelContentData
+{
+    public ItemInShop[] skinItems;
+}
