@@ -93,7 +93,7 @@ public static class Program
             Console.WriteLine(Path(mesh) + ": " + mesh.text + " at " + mesh.transform.parent.position);
         Button[] buttons = Buttons();
         Console.WriteLine("buttons: " + string.Join(", ", buttons.Select(b =>
-            (buttons.Count(o => o.name == b.name) > 1 ? Path(b) : b.name) + (b.image?.sprite != null ? "[" + b.image.sprite.name + "]" : ""))));
+            (buttons.Count(o => o.name == b.name) > 1 ? Path(b) : b.name) + (b.image?.sprite != null ? "[" + (string.IsNullOrEmpty(b.image.sprite.name) ? "image" : b.image.sprite.name) + "]" : ""))));
         if (GameManager.instance.currentGameState == GameManager.GameState.Game)
             Console.WriteLine("camera: " + Camera.main.transform.position + " size " + Camera.main.orthographicSize.ToString("0.0"));
     }

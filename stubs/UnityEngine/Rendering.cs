@@ -36,7 +36,7 @@ namespace UnityEngine
         public Texture2D texture;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, name = texture.name };
+            new Sprite { texture = texture };
     }
 
     public class Renderer : Component
