@@ -52,9 +52,11 @@ public abstract class GameTest : IDisposable
         Step(1.2f);
     }
 
-    protected static void StartRound(GameManager.GameMode mode)
+    // A quiet round: no player is updated, so the AI players neither move nor throw.
+    protected static void StartRound(GameManager.GameMode mode, bool quiet = false)
     {
         ToMenu();
+        UpdateManager.instance.enabled = !quiet;
         Game.currentGameMode = mode;
         PlayerPrefs.SetInt("FirstPlay", 1);
         Click("PlayButton");
