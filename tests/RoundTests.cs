@@ -33,9 +33,10 @@ public class RoundTests : GameTest
     [Fact]
     public void PlayerSteersThrowsAndEats()
     {
-        StartRound(GameManager.GameMode.FFA);
+        StartRound(GameManager.GameMode.FFA, true);
         foreach (PlayerController ai in Ais) ai.gameObject.SetActive(false);
         Human.transform.position = Vector3.zero;
+        Get<Rigidbody2D>(Human, "rb").velocity = Vector2.zero;
         Input.Press(new Vector3(960f, 540f, 0f));
         Step(0.1f);
         Input.Press(new Vector3(1160f, 540f, 0f));
@@ -130,10 +131,11 @@ public class RoundTests : GameTest
         Assert.All(dropped, x => Assert.Equal(30, x.xpValue));
         Step(2f);
         Assert.False(ai.gameObject.activeSelf);
+        int scoreBefore = Human.currentScore;
         Human.transform.position = dropped[0].transform.position;
         Step(0.1f);
         Assert.False(dropped[0].gameObject.activeSelf);
-        Assert.True(Human.currentScore > 0 && Human.currentScore % 27 == 0);
+        Assert.True(Human.currentScore - scoreBefore >= 27);
         Step(6f);
         Assert.False(ai.gameObject.activeSelf);
         Step(1.5f);
@@ -158,11 +160,13 @@ public class RoundTests : GameTest
         Game.currentGameMode = GameManager.GameMode.Teams;
         Click("PlayButton");
         Step(1.2f);
+        for (int i = 0; i < 8; i++) Game.playerList[i].currentScore = 1000 * i;
         Step(1.3f);
         UnityEngine.UI.Image[] bars = Get<UnityEngine.UI.Image[]>(InGame, "scoreBarBackgrounds");
         Assert.Equal(4, Game.playerList.Count(p => p.currentTeamModeColor == Human.currentTeamModeColor));
-        Assert.Contains(bars.Take(4), b => b.color == InGame.scoreBoardBlueColor);
-        Assert.Contains(bars.Take(4), b => b.color == InGame.scoreBoardRedColor);
+        Color topTeam = Game.playerList[7].currentTeamModeColor == PlayerController.TeamModeColor.Blue ? InGame.scoreBoardBlueColor : InGame.scoreBoardRedColor;
+        Assert.All(bars.Take(4), b => Assert.Equal(topTeam, b.color));
+        Assert.NotEqual(topTeam, bars[4].color);
     }
 
     [Fact]
