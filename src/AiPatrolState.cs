@@ -4,7 +4,7 @@ public class AiPatrolState
 {
     public Vector3 randomMovementVector;
 
-    private const float attackRange = 14f;
+    private const float attackRange = 10f;
 
     private AiController aiController;
 
@@ -36,7 +36,7 @@ public class AiPatrolState
         player.Move(new Vector3(toOpponent.x, 0f, toOpponent.y));
         if (Time.time >= nextFireTime)
         {
-            nextFireTime = Time.time + 0.6f;
+            nextFireTime = Time.time + 1f;
             player.Fire();
         }
     }
