@@ -34,7 +34,8 @@ public class AiPatrolState
         }
         Vector2 toOpponent = opponent.transform.position - player.transform.position;
         player.Move(new Vector3(toOpponent.x, 0f, toOpponent.y));
-        if (Time.time >= nextFireTime)
+        Vector2 facing = -player.characterTransform.up;
+        if (Time.time >= nextFireTime && Vector2.Angle(facing, toOpponent) < 20f)
         {
             nextFireTime = Time.time + 1f;
             player.Fire();

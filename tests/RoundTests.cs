@@ -71,7 +71,8 @@ public class RoundTests : GameTest
         Assert.DoesNotContain(ai.knives, k => k.transform.parent == Game.knivesParent);
         Human.transform.position = ai.transform.position + new Vector3(6f, 0f, 0f);
         for (int i = 0; i < 150 && !ai.knives.Any(k => k.transform.parent == Game.knivesParent); i++) Step(0.02f);
-        Assert.Contains(ai.knives, k => k.transform.parent == Game.knivesParent);
+        Knife thrown = ai.knives.First(k => k.transform.parent == Game.knivesParent);
+        Assert.True(Vector2.Angle(thrown.rb.velocity, Human.transform.position - ai.transform.position) < 30f);
     }
 
     [Theory]
@@ -132,9 +133,10 @@ public class RoundTests : GameTest
         Step(2f);
         Assert.False(ai.gameObject.activeSelf);
         int scoreBefore = Human.currentScore;
-        Human.transform.position = dropped[0].transform.position;
+        XpFood left = dropped.First(x => x.gameObject.activeSelf);
+        Human.transform.position = left.transform.position;
         Step(0.1f);
-        Assert.False(dropped[0].gameObject.activeSelf);
+        Assert.False(left.gameObject.activeSelf);
         Assert.True(Human.currentScore - scoreBefore >= 27);
         Step(6f);
         Assert.False(ai.gameObject.activeSelf);
