@@ -29,7 +29,7 @@ public class MenuTests : GameTest
         Launch();
         Assert.True(Shown("DailyBonusPanel"));
         Assert.Equal("Day 3", Menu.spawnedDailyBonusItems[2].dayText.text);
-        Assert.Single(Engine.All<Button>().Where(b => b.name == "ClaimButton" && b.gameObject.activeInHierarchy));
+        Assert.Single(Engine.All<Button>(), b => b.name == "ClaimButton" && b.gameObject.activeInHierarchy);
         Click("ClaimButton");
         Assert.Equal(50, ZPlayerPrefs.GetInt("Coin"));
         Assert.Equal(2, PlayerPrefs.GetInt("CurrentDayValue"));
