@@ -64,7 +64,7 @@ namespace UnityEngine
         }
 
         private static List<MonoBehaviour> Live() => components.OfType<MonoBehaviour>().Where(Alive).ToList();
-        private static bool Alive(MonoBehaviour m) => m.enabled && m.gameObject.activeInHierarchy && components.Contains(m);
+        private static bool Alive(MonoBehaviour m) => !m.destroyed && m.enabled && m.gameObject.activeInHierarchy;
 
         internal static MethodInfo Method(Type type, string name)
         {

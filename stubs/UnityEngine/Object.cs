@@ -101,6 +101,7 @@ namespace UnityEngine
             foreach (Component c in components)
             {
                 Engine.components.Remove(c);
+                c.destroyed = true;
                 if (c is MonoBehaviour m) Engine.StopCoroutines(m, true);
             }
             foreach (Transform child in transform.children.ToArray()) child.gameObject.Destroyed();
@@ -110,6 +111,7 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] internal GameObject ownerObject;
+        [NonSerialized] internal bool destroyed;
         public GameObject gameObject { get => ownerObject; internal set => ownerObject = value; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
