@@ -303,7 +303,7 @@ public class GameManager : MonoBehaviour
 				}
 			case GameMode.Tag:
 				{
-					int maxPerColor = Mathf.RoundToInt(playerList.Count / tagModeColorCount);
+					int maxPerColor = Mathf.CeilToInt((float)playerList.Count / tagModeColorCount);
 					Dictionary<PlayerController.TagModeColor, int> colorCounts = new Dictionary<PlayerController.TagModeColor, int>();
 					colorCounts = System.Enum.GetValues(typeof(PlayerController.TagModeColor)).Cast<PlayerController.TagModeColor>().ToDictionary((PlayerController.TagModeColor t) => t, (PlayerController.TagModeColor z) => 0);
 					for (int i = 0; i < playerList.Count; i++)
@@ -370,7 +370,7 @@ public class GameManager : MonoBehaviour
 			{
 				mFreeCoinItem.itemType = FreeCoinItem.FreeCoinItemType.MyGame;
 				mFreeCoinItem.gameObject.name = MenuUIManager.instance.spawnedMyGamesData[i].Name;
-				string mSpritePath = Application.persistentDataPath + "/" + MenuUIManager.instance.spawnedMyGamesData[i].FileName + ".dat";
+				string mSpritePath = Application.persistentDataPath + "/" + Path.GetFileName(MenuUIManager.instance.spawnedMyGamesData[i].FileName) + ".dat";
 				if (!File.Exists(mSpritePath))
 				{
 					WWW w = new WWW(MenuUIManager.instance.spawnedMyGamesData[i].IconUrl);
@@ -380,7 +380,7 @@ public class GameManager : MonoBehaviour
 						File.WriteAllBytes(mSpritePath, w.texture.EncodeToPNG());
 					}
 				}
-				Sprite mFreeCoinItemSprite = MenuUIManager.instance.LoadNewSprite(File.ReadAllBytes(mSpritePath), 100f);
+				Sprite mFreeCoinItemSprite = File.Exists(mSpritePath) ? MenuUIManager.instance.LoadNewSprite(File.ReadAllBytes(mSpritePath), 100f) : null;
 				if (mFreeCoinItemSprite != null)
 				{
 					mFreeCoinItem.itemSprite = mFreeCoinItemSprite;

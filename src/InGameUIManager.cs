@@ -49,6 +49,7 @@ public class InGameUIManager : MonoBehaviour
 
     int currentVideoAdsCoin;
     int currentEarnedCoin;
+    int notificationCount;
     public enum NotificationType
     {
         KillNotification,
@@ -77,6 +78,7 @@ public class InGameUIManager : MonoBehaviour
     IEnumerator ShowCustomNotificationAnim(NotificationType type, string name = null, PlayerController.TagModeColor winColor = PlayerController.TagModeColor.Red)
     {
         customNotification.gameObject.SetActive(true);
+        int mNotificationNo = ++notificationCount;
 
         string mNotificationText = null;
         Boolean endGame = false;
@@ -127,7 +129,10 @@ public class InGameUIManager : MonoBehaviour
         customNotificationText.text = mNotificationText;
 
         yield return new WaitForSeconds(2f);
-        customNotification.gameObject.SetActive(false);
+        if (mNotificationNo == notificationCount)
+        {
+            customNotification.gameObject.SetActive(false);
+        }
 
         //Stops The Game
         if (endGame)
@@ -213,7 +218,7 @@ public class InGameUIManager : MonoBehaviour
                 int mIndex = mFFAOrderedPlayerList.IndexOf(GameManager.instance.playerInGame) + 1;
                 if (mIsUsing)
                 {
-                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, 6, mFFAOrderedPlayerList[scoreBarCount].name, mFFAOrderedPlayerList[scoreBarCount].currentScore);
+                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, scoreBarCount, mFFAOrderedPlayerList[scoreBarCount - 1].name, mFFAOrderedPlayerList[scoreBarCount - 1].currentScore);
                     scoreBarTexts[scoreBarCount - 1].color = Color.white;
                 }
                 else
@@ -253,9 +258,9 @@ public class InGameUIManager : MonoBehaviour
                 int mIndex2 = mTeamOrderedPlayerList.IndexOf(GameManager.instance.playerInGame) + 1;
                 if (mIsUsing2)
                 {
-                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, 6, mTeamOrderedPlayerList[scoreBarCount].name, mTeamOrderedPlayerList[scoreBarCount].currentScore);
+                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, scoreBarCount, mTeamOrderedPlayerList[scoreBarCount - 1].name, mTeamOrderedPlayerList[scoreBarCount - 1].currentScore);
                     scoreBarTexts[scoreBarCount - 1].color = Color.white;
-                    if (mTeamOrderedPlayerList[scoreBarCount].currentTeamModeColor == PlayerController.TeamModeColor.Blue)
+                    if (mTeamOrderedPlayerList[scoreBarCount - 1].currentTeamModeColor == PlayerController.TeamModeColor.Blue)
                     {
                         scoreBarBackgrounds[scoreBarCount - 1].color = scoreBoardBlueColor;
                     }

@@ -5,7 +5,7 @@ public static class JsonHelper
 {
     public static T[] FromJson<T>(string jsonArray)
     {
-        return FromJsonWrapped<T>(jsonArray);
+        return FromJsonWrapped<T>("{\"items\":" + jsonArray + "}");
     }
 
     public static T[] FromJsonWrapped<T>(string jsonObject)

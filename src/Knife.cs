@@ -72,7 +72,8 @@ public class Knife : MonoBehaviour
     private IEnumerator DisableAnim()
     {
         float mColorAlpha = thisRenderer.color.a;
-        Vector2 mNewScale = thisRenderer.transform.localScale * 1.2f;
+        Vector3 mScale = thisRenderer.transform.localScale;
+        Vector2 mNewScale = mScale * 1.2f;
 
         for (float t = 0f; t < 1f; t += Time.deltaTime * 0.9f)
         {
@@ -87,6 +88,7 @@ public class Knife : MonoBehaviour
         }
 
         thisRenderer.color = new Color(thisRenderer.color.r, thisRenderer.color.g, thisRenderer.color.b, mColorAlpha);
+        thisRenderer.transform.localScale = mScale;
         transform.SetParent(playerController.handTransform);
         gameObject.SetActive(false);
     }

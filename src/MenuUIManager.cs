@@ -785,6 +785,8 @@ public class MenuUIManager : MonoBehaviour
             tempTexture = spriteTexture;
         }
 
+        if (tempTexture == null) return null;
+
         newSprite = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), new Vector2(0, 0), PixelsPerUnit);
 
         return newSprite;

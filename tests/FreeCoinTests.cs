@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -39,6 +40,22 @@ public class FreeCoinTests : GameTest
         Click("VideoAds");
         Assert.Equal(100, ZPlayerPrefs.GetInt("Coin"));
         Assert.Equal(("100", "Earn 50"), (TextOf("CoinText"), TextOf("EarnCoinText")));
+    }
+
+    [Fact]
+    public void FreeCoinIconsStayInTheDataFolderAndAFailedIconHidesItsGame()
+    {
+        Application.internetReachability = NetworkReachability.NotReachable;
+        ToMenu();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Menu.spawnedMyGamesData = JsonHelper.FromJson<MyGamesData>("[{\"Name\":\"Up\",\"IndexNo\":1,\"Visible\":1,\"FileName\":\"../escaped\",\"IconUrl\":\"http://evnerel.net/icons/tank_rumble.png\"}," +
+            "{\"Name\":\"Gone\",\"IndexNo\":2,\"Visible\":1,\"FileName\":\"gone\",\"IconUrl\":\"http://evnerel.net/icons/gone.png\"}]").ToList();
+        Game.StartCoroutine((IEnumerator)Call(Game, "InitFreeCoinPanel"));
+        WaitForTheList();
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "escaped.dat")));
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "..", "escaped.dat")));
+        Assert.Equal(new[] { "VideoAds", "Up" }, Menu.spawnedFreeCoinItem[0].freeCoinItem.Select(i => i.name));
+        Assert.True(Menu.freeCoinButtons[0].interactable);
     }
 
     [Fact]

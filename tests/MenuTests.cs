@@ -188,8 +188,8 @@ public class MenuTests : GameTest
     [Fact]
     public void JsonHelperReadsAndWritesArrays()
     {
-        var games = JsonHelper.FromJson<MyGamesData>("{\"items\":[{\"Name\":\"A\",\"IndexNo\":2,\"Visible\":1}]}");
+        var games = JsonHelper.FromJson<MyGamesData>("[{\"Name\":\"A\",\"IndexNo\":2,\"Visible\":1}]");
         Assert.Equal(("A", 2), (games[0].Name, games[0].IndexNo));
-        Assert.Equal("A", JsonHelper.FromJson<MyGamesData>(JsonHelper.ToJson(games, true))[0].Name);
+        Assert.Equal("A", JsonHelper.FromJsonWrapped<MyGamesData>(JsonHelper.ToJson(games, true))[0].Name);
     }
 }

@@ -55,6 +55,8 @@ public class RoundTests : GameTest
         Assert.Equal(Game.knivesParent, Human.knives[0].transform.parent);
         Assert.True(Human.knives[0].rb.velocity.magnitude > 10f);
         Assert.Equal(Human.handTransform, Human.knives[1].transform.parent);
+        Step(3f);
+        Assert.Equal((Vector3)Human.defaultKnifeSize, Human.knives[0].transform.localScale);
     }
 
     [Fact]
@@ -155,6 +157,9 @@ public class RoundTests : GameTest
         Assert.StartsWith("1. " + Game.playerList[7].name + " : 7", rows[0].text);
         Assert.StartsWith("8. " + Human.name + " : ", rows[4].text);
         Assert.Equal(Color.green, rows[4].color);
+        Human.currentScore = 99999;
+        Step(1.3f);
+        Assert.Equal("5. " + Game.playerList[4].name + " : 4000", rows[4].text);
         Click("PauseButton");
         Click("ExitYesButton");
         Step(2f);
@@ -169,6 +174,10 @@ public class RoundTests : GameTest
         Color topTeam = Game.playerList[7].currentTeamModeColor == PlayerController.TeamModeColor.Blue ? InGame.scoreBoardBlueColor : InGame.scoreBoardRedColor;
         Assert.All(bars.Take(4), b => Assert.Equal(topTeam, b.color));
         Assert.NotEqual(topTeam, bars[4].color);
+        Human.currentScore = 99999;
+        Step(1.3f);
+        Assert.Equal("5. " + Game.playerList[4].name + " : 4000", rows[4].text);
+        Assert.Equal(Game.playerList[4].currentTeamModeColor == PlayerController.TeamModeColor.Blue ? InGame.scoreBoardBlueColor : InGame.scoreBoardRedColor, bars[4].color);
     }
 
     [Fact]
@@ -183,6 +192,22 @@ public class RoundTests : GameTest
         Step(3.5f);
         Assert.True(Shown("PlayerStatisticPanel"));
         Assert.Equal(GameManager.GameMode.Last, Game.lastGameMode);
+    }
+
+    [Fact]
+    public void TagColoursAreSharedOutWhenThePlayersDoNotDivideEvenly()
+    {
+        GameScene.Build();
+        Game.playerCount = 7;
+        Step(0.1f);
+        Click("ClaimButton");
+        Step(1.2f);
+        Game.currentGameMode = GameManager.GameMode.Tag;
+        PlayerPrefs.SetInt("FirstPlay", 1);
+        Click("PlayButton");
+        Step(1.2f);
+        Assert.All(Game.playerList, p => Assert.True(p.gameObject.activeSelf));
+        Assert.All(System.Enum.GetValues<PlayerController.TagModeColor>(), c => Assert.InRange(Game.playerList.Count(p => p.currentTagModeColor == c), 1, 2));
     }
 
     [Fact]

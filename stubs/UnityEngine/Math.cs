@@ -146,6 +146,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Clamp01(float t) => t < 0f ? 0f : t > 1f ? 1f : t;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
