@@ -37,25 +37,26 @@ public abstract class GameTest : IDisposable
     protected static PlayerController Human => GameManager.instance.playerInGame;
     protected static PlayerController[] Ais => GameManager.instance.playerList.Where(p => p != Human).ToArray();
 
-    // Starts the game; the first launch shows the daily bonus panel.
-    protected static void Launch()
+    // Starts the game; the first launch shows the daily bonus panel. A player count above 0 replaces the scene's.
+    protected static void Launch(int playerCount = 0)
     {
         GameScene.Build();
+        if (playerCount > 0) Game.playerCount = playerCount;
         Step(0.1f);
     }
 
     // Starts the game, takes the daily bonus and waits for the menu.
-    protected static void ToMenu()
+    protected static void ToMenu(int playerCount = 0)
     {
-        Launch();
+        Launch(playerCount);
         Click("ClaimButton");
         Step(1.2f);
     }
 
     // A quiet round: no player is updated, so the AI players neither move nor throw.
-    protected static void StartRound(GameManager.GameMode mode, bool quiet = false)
+    protected static void StartRound(GameManager.GameMode mode, bool quiet = false, int playerCount = 0)
     {
-        ToMenu();
+        ToMenu(playerCount);
         UpdateManager.instance.enabled = !quiet;
         Game.currentGameMode = mode;
         PlayerPrefs.SetInt("FirstPlay", 1);

@@ -197,15 +197,7 @@ public class RoundTests : GameTest
     [Fact]
     public void TagColoursAreSharedOutWhenThePlayersDoNotDivideEvenly()
     {
-        GameScene.Build();
-        Game.playerCount = 7;
-        Step(0.1f);
-        Click("ClaimButton");
-        Step(1.2f);
-        Game.currentGameMode = GameManager.GameMode.Tag;
-        PlayerPrefs.SetInt("FirstPlay", 1);
-        Click("PlayButton");
-        Step(1.2f);
+        StartRound(GameManager.GameMode.Tag, false, 7);
         Assert.All(Game.playerList, p => Assert.True(p.gameObject.activeSelf));
         Assert.All(System.Enum.GetValues<PlayerController.TagModeColor>(), c => Assert.InRange(Game.playerList.Count(p => p.currentTagModeColor == c), 1, 2));
     }
