@@ -145,14 +145,14 @@ public class PlayerController : MonoBehaviour
 
 	private float GetAngle2DFloat(Vector3 vector)
 	{
-		Vector3 vector2 = new Vector2(vector.x * 360f, vector.z * 360f);
-		vector2.Normalize();
-		float num = Vector2.Angle(Vector2.right, vector2);
+		Vector3 direction = new Vector2(vector.x * 360f, vector.z * 360f);
+		direction.Normalize();
+		float angle = Vector2.Angle(Vector2.right, direction);
 		if (vector.z < 0f)
 		{
-			num = 360f - num;
+			angle = 360f - angle;
 		}
-		return num;
+		return angle;
 	}
 
 	private void EatFood(int xp)
@@ -178,36 +178,36 @@ public class PlayerController : MonoBehaviour
 	{
 		if (mScore >= 0)
 		{
-			int num = 0;
-			int num2 = Mathf.RoundToInt(mScore / fallingXpFoodCount);
-			List<XpFood> list = new List<XpFood>();
+			int freeXpFoodCount = 0;
+			int xpPerFood = Mathf.RoundToInt(mScore / fallingXpFoodCount);
+			List<XpFood> fallingXpFoods = new List<XpFood>();
 			for (int i = 0; i < myXpFoods.Count; i++)
 			{
-				if (!myXpFoods[i].gameObject.activeInHierarchy && num < fallingXpFoodCount)
+				if (!myXpFoods[i].gameObject.activeInHierarchy && freeXpFoodCount < fallingXpFoodCount)
 				{
-					list.Add(myXpFoods[i]);
-					num++;
+					fallingXpFoods.Add(myXpFoods[i]);
+					freeXpFoodCount++;
 				}
 			}
-			if (num != fallingXpFoodCount)
+			if (freeXpFoodCount != fallingXpFoodCount)
 			{
-				int num3 = fallingXpFoodCount - num;
-				for (int j = 0; j < num3; j++)
+				int missingXpFoodCount = fallingXpFoodCount - freeXpFoodCount;
+				for (int j = 0; j < missingXpFoodCount; j++)
 				{
-					list.Add(myXpFoods[UnityEngine.Random.Range(0, myXpFoods.Count)]);
+					fallingXpFoods.Add(myXpFoods[UnityEngine.Random.Range(0, myXpFoods.Count)]);
 				}
 			}
-			for (int k = 0; k < list.Count; k++)
+			for (int k = 0; k < fallingXpFoods.Count; k++)
 			{
-				list[k].gameObject.SetActive(false);
-				list[k].thisCollider.enabled = false;
-				list[k].gameObject.SetActive(true);
-				list[k].xpValue = num2;
-				list[k].transform.position = base.transform.position;
-				float num4 = UnityEngine.Random.Range(0, 360);
-				Vector2 direction = Quaternion.AngleAxis(num4, Vector3.forward) * Vector3.right;
-				int num5 = UnityEngine.Random.Range(10, 35);
-				list[k].rb.AddForce(direction * num5, ForceMode2D.Impulse);
+				fallingXpFoods[k].gameObject.SetActive(false);
+				fallingXpFoods[k].thisCollider.enabled = false;
+				fallingXpFoods[k].gameObject.SetActive(true);
+				fallingXpFoods[k].xpValue = xpPerFood;
+				fallingXpFoods[k].transform.position = base.transform.position;
+				float angle = UnityEngine.Random.Range(0, 360);
+				Vector2 direction = Quaternion.AngleAxis(angle, Vector3.forward) * Vector3.right;
+				int force = UnityEngine.Random.Range(10, 35);
+				fallingXpFoods[k].rb.AddForce(direction * force, ForceMode2D.Impulse);
 			}
 		}
 	}
@@ -338,20 +338,20 @@ public class PlayerController : MonoBehaviour
 	{
 		if (collision.gameObject.CompareTag("Player"))
 		{
-			PlayerController component = collision.gameObject.GetComponent<PlayerController>();
+			PlayerController otherPlayer = collision.gameObject.GetComponent<PlayerController>();
 			switch (GameManager.instance.currentGameMode)
 			{
 			case GameManager.GameMode.FFA:
 				BouncingEffect(collision, 25f);
 				break;
 			case GameManager.GameMode.Teams:
-				if (component.currentTeamModeColor != currentTeamModeColor)
+				if (otherPlayer.currentTeamModeColor != currentTeamModeColor)
 				{
 					BouncingEffect(collision, 25f);
 				}
 				break;
 			case GameManager.GameMode.Tag:
-				if (component.currentTagModeColor != currentTagModeColor)
+				if (otherPlayer.currentTagModeColor != currentTagModeColor)
 				{
 					BouncingEffect(collision, 25f);
 				}
@@ -395,29 +395,29 @@ public class PlayerController : MonoBehaviour
 		}
 		if (collider.gameObject.CompareTag("XpFood"))
 		{
-			XpFood component = collider.gameObject.GetComponent<XpFood>();
+			XpFood xpFood = collider.gameObject.GetComponent<XpFood>();
 			collider.gameObject.SetActive(false);
 			if (playerType == PlayerType.Player)
 			{
-				EatFood(Mathf.RoundToInt((float)component.xpValue * 0.9f));
+				EatFood(Mathf.RoundToInt((float)xpFood.xpValue * 0.9f));
 			}
 			else
 			{
-				EatFood(Mathf.RoundToInt((float)component.xpValue * 1.25f));
+				EatFood(Mathf.RoundToInt((float)xpFood.xpValue * 1.25f));
 			}
 		}
 	}
 
 	private Quaternion GetAngle2DQuaternion(Vector3 vector)
 	{
-		Vector3 vector2 = new Vector2(vector.x * 360f, vector.z * 360f);
-		vector2.Normalize();
-		float num = Vector2.Angle(Vector2.right, vector2);
+		Vector3 direction = new Vector2(vector.x * 360f, vector.z * 360f);
+		direction.Normalize();
+		float angle = Vector2.Angle(Vector2.right, direction);
 		if (vector.z < 0f)
 		{
-			num = 360f - num;
+			angle = 360f - angle;
 		}
-		return Quaternion.Euler(0f, 0f, num + 90f);
+		return Quaternion.Euler(0f, 0f, angle + 90f);
 	}
 
 	private void IgnoreKnife(Knife mCurrentKnife)
@@ -449,8 +449,8 @@ public class PlayerController : MonoBehaviour
 
 	private void WebController()
 	{
-		Vector3 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		Vector3 inputVector = new Vector3(vector.x - base.transform.position.x, 0f, vector.y - base.transform.position.y);
+		Vector3 mouseWorldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+		Vector3 inputVector = new Vector3(mouseWorldPosition.x - base.transform.position.x, 0f, mouseWorldPosition.y - base.transform.position.y);
 		Move(inputVector);
 		if (Input.GetMouseButtonDown(0))
 		{
@@ -480,10 +480,10 @@ public class PlayerController : MonoBehaviour
 
 	private void BouncingEffect(Collision2D collision, float force)
 	{
-		Vector2 vector = collision.contacts[0].point - (Vector2)base.transform.position;
-		Vector2 vector2 = ((Vector2)base.transform.position - collision.contacts[0].point).normalized * force;
+		Vector2 contactOffset = collision.contacts[0].point - (Vector2)base.transform.position;
+		Vector2 bounceForce = ((Vector2)base.transform.position - collision.contacts[0].point).normalized * force;
 		float angularVelocity = rb.angularVelocity;
-		rb.AddForceAtPosition(vector2, vector, ForceMode2D.Impulse);
+		rb.AddForceAtPosition(bounceForce, contactOffset, ForceMode2D.Impulse);
 		rb.angularVelocity = angularVelocity;
 	}
 
@@ -540,8 +540,8 @@ public class PlayerController : MonoBehaviour
 			case PlayerType.Player:
 			{
 				string key = eyeRenderer.sprite.name + "Color";
-				Color color4 = PlayerPrefsX.GetColor(key);
-				playerBodyRenderer.color = color4;
+				Color skinColor = PlayerPrefsX.GetColor(key);
+				playerBodyRenderer.color = skinColor;
 				break;
 			}
 			case PlayerType.AI:
@@ -606,14 +606,14 @@ public class PlayerController : MonoBehaviour
 			}
 			break;
 		}
-		float num = 0f;
+		float shieldTime = 0f;
 		switch (playerType)
 		{
 		case PlayerType.Player:
 			name = MenuUIManager.instance.nameInputField.text;
 			nickNameTextMesh.gameObject.SetActive(true);
 			nickNameTextMesh.text = name;
-			num = 1.5f;
+			shieldTime = 1.5f;
 			isFire = false;
 			rotationSpeed = 8f;
 			break;
@@ -621,7 +621,7 @@ public class PlayerController : MonoBehaviour
 			nickNameTextMesh.gameObject.SetActive(true);
 			nickNameTextMesh.text = name;
 			aiController.Initialize();
-			num = 1.5f;
+			shieldTime = 1.5f;
 			isFire = true;
 			CancelInvoke("AiSpawnAgain");
 			break;
@@ -629,7 +629,7 @@ public class PlayerController : MonoBehaviour
 		if (!isChangeMode)
 		{
 			StartCoroutine(ShieldAnimation());
-			Invoke("ShieldOff", num);
+			Invoke("ShieldOff", shieldTime);
 		}
 		else
 		{
@@ -725,10 +725,10 @@ public class PlayerController : MonoBehaviour
 	{
 		if (otherPlayer == null)
 		{
-			int num = currentScore;
+			int lastScore = currentScore;
 			currentScore = 0;
-			FallXpFoods(Mathf.RoundToInt((float)num * 0.15f));
-			OnDeath(num);
+			FallXpFoods(Mathf.RoundToInt((float)lastScore * 0.15f));
+			OnDeath(lastScore);
 		}
 		else if (!isHaveShield)
 		{
@@ -753,10 +753,10 @@ public class PlayerController : MonoBehaviour
 					InGameUIManager.instance.ShowCustomNotification(InGameUIManager.NotificationType.KillNotification, name, TagModeColor.Red);
 					otherPlayer.totalKill++;
 				}
-				int num2 = currentScore;
+				int lastScore = currentScore;
 				currentScore = 0;
-				otherPlayer.EatFood(Mathf.RoundToInt((float)num2 * 0.48f));
-				FallXpFoods(Mathf.RoundToInt((float)num2 * 0.15f));
+				otherPlayer.EatFood(Mathf.RoundToInt((float)lastScore * 0.48f));
+				FallXpFoods(Mathf.RoundToInt((float)lastScore * 0.15f));
 				switch (GameManager.instance.currentGameMode)
 				{
 				case GameManager.GameMode.FFA:
@@ -767,7 +767,7 @@ public class PlayerController : MonoBehaviour
 					temporaryTagModeColor = otherPlayer.currentTagModeColor;
 					break;
 				}
-				OnDeath(num2);
+				OnDeath(lastScore);
 			}
 			else
 			{
