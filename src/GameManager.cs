@@ -576,7 +576,7 @@ public class GameManager : MonoBehaviour
 		{
 			MenuUIManager.instance.freeCoinButtons[i].interactable = false;
 		}
-		WWW w = new WWW("http://evnerel.net/MyGames.json?t" + Random.Range(0f, 1E+10f));
+		WWW w = new WWW("http://evnerel.net/MyGames.json?t" + Random.Range(0f, 1e10f));
 		yield return w;
 		if (string.IsNullOrEmpty(w.error))
 		{

@@ -170,7 +170,7 @@ public class PlayerController : MonoBehaviour
 
 	private void AiSpawnAgain()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		Initialize();
 	}
 
@@ -203,7 +203,7 @@ public class PlayerController : MonoBehaviour
 				fallingXpFoods[k].thisCollider.enabled = false;
 				fallingXpFoods[k].gameObject.SetActive(true);
 				fallingXpFoods[k].xpValue = xpPerFood;
-				fallingXpFoods[k].transform.position = base.transform.position;
+				fallingXpFoods[k].transform.position = transform.position;
 				float angle = UnityEngine.Random.Range(0, 360);
 				Vector2 direction = Quaternion.AngleAxis(angle, Vector3.forward) * Vector3.right;
 				int force = UnityEngine.Random.Range(10, 35);
@@ -224,7 +224,7 @@ public class PlayerController : MonoBehaviour
 		{
 			yield return new WaitForSeconds(0.05f);
 		}
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		if (playerType == PlayerType.Player)
 		{
 			InGameUIManager.instance.pauseButton.interactable = true;
@@ -399,11 +399,11 @@ public class PlayerController : MonoBehaviour
 			collider.gameObject.SetActive(false);
 			if (playerType == PlayerType.Player)
 			{
-				EatFood(Mathf.RoundToInt((float)xpFood.xpValue * 0.9f));
+				EatFood(Mathf.RoundToInt(xpFood.xpValue * 0.9f));
 			}
 			else
 			{
-				EatFood(Mathf.RoundToInt((float)xpFood.xpValue * 1.25f));
+				EatFood(Mathf.RoundToInt(xpFood.xpValue * 1.25f));
 			}
 		}
 	}
@@ -450,7 +450,7 @@ public class PlayerController : MonoBehaviour
 	private void WebController()
 	{
 		Vector3 mouseWorldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		Vector3 inputVector = new Vector3(mouseWorldPosition.x - base.transform.position.x, 0f, mouseWorldPosition.y - base.transform.position.y);
+		Vector3 inputVector = new Vector3(mouseWorldPosition.x - transform.position.x, 0f, mouseWorldPosition.y - transform.position.y);
 		Move(inputVector);
 		if (Input.GetMouseButtonDown(0))
 		{
@@ -480,8 +480,8 @@ public class PlayerController : MonoBehaviour
 
 	private void BouncingEffect(Collision2D collision, float force)
 	{
-		Vector2 contactOffset = collision.contacts[0].point - (Vector2)base.transform.position;
-		Vector2 bounceForce = ((Vector2)base.transform.position - collision.contacts[0].point).normalized * force;
+		Vector2 contactOffset = collision.contacts[0].point - (Vector2)transform.position;
+		Vector2 bounceForce = ((Vector2)transform.position - collision.contacts[0].point).normalized * force;
 		float angularVelocity = rb.angularVelocity;
 		rb.AddForceAtPosition(bounceForce, contactOffset, ForceMode2D.Impulse);
 		rb.angularVelocity = angularVelocity;
@@ -507,7 +507,7 @@ public class PlayerController : MonoBehaviour
 	public void Initialize()
 	{
 		Vector2 position = new Vector2(UnityEngine.Random.Range(GameManager.instance.areaRangeX[0] + 4, GameManager.instance.areaRangeX[1] - 4), UnityEngine.Random.Range(GameManager.instance.areaRangeY[0] + 4, GameManager.instance.areaRangeY[1] - 4));
-		base.transform.position = position;
+		transform.position = position;
 		currentPlayerSize = defaultPlayerSize;
 		characterTransform.localScale = new Vector2(defaultPlayerSize, defaultPlayerSize);
 		playerBodyRenderer.transform.localScale = Vector3.one;
@@ -546,7 +546,7 @@ public class PlayerController : MonoBehaviour
 			}
 			case PlayerType.AI:
 				playerBodyRenderer.color = GameManager.instance.inGameObjectColors[UnityEngine.Random.Range(0, GameManager.instance.inGameObjectColors.Length)];
-				GameManager.instance.SetRandomAiInfo(this, Mathf.RoundToInt((float)GameManager.instance.GetFirstPlayerScore() * 0.35f));
+				GameManager.instance.SetRandomAiInfo(this, Mathf.RoundToInt(GameManager.instance.GetFirstPlayerScore() * 0.35f));
 				if (UnityEngine.Random.value > 0.6)
 				{
 					currentHealth = UnityEngine.Random.Range(2, 4);
@@ -569,7 +569,7 @@ public class PlayerController : MonoBehaviour
 			currentColor = playerBodyRenderer.color;
 			if (playerType == PlayerType.AI)
 			{
-				GameManager.instance.SetRandomAiInfo(this, Mathf.RoundToInt((float)GameManager.instance.GetFirstPlayerScore() * 0.35f));
+				GameManager.instance.SetRandomAiInfo(this, Mathf.RoundToInt(GameManager.instance.GetFirstPlayerScore() * 0.35f));
 				if (UnityEngine.Random.value > 0.6)
 				{
 					currentHealth = UnityEngine.Random.Range(2, 4);
@@ -692,9 +692,9 @@ public class PlayerController : MonoBehaviour
 			{
 				maxScore = currentScore;
 			}
-			currentMovementSpeed = startMovementSpeed - (float)currentScore * 0.0014f;
-			currentPlayerSize = defaultPlayerSize + (float)currentScore * 3E-05f;
-			currentKnifeSpeed = startKnifeSpeed + (float)currentScore * 0.015f;
+			currentMovementSpeed = startMovementSpeed - currentScore * 0.0014f;
+			currentPlayerSize = defaultPlayerSize + currentScore * 0.00003f;
+			currentKnifeSpeed = startKnifeSpeed + currentScore * 0.015f;
 			if (currentMovementSpeed < minMovementSpeed)
 			{
 				currentMovementSpeed = minMovementSpeed;
@@ -727,7 +727,7 @@ public class PlayerController : MonoBehaviour
 		{
 			int lastScore = currentScore;
 			currentScore = 0;
-			FallXpFoods(Mathf.RoundToInt((float)lastScore * 0.15f));
+			FallXpFoods(Mathf.RoundToInt(lastScore * 0.15f));
 			OnDeath(lastScore);
 		}
 		else if (!isHaveShield)
@@ -755,8 +755,8 @@ public class PlayerController : MonoBehaviour
 				}
 				int lastScore = currentScore;
 				currentScore = 0;
-				otherPlayer.EatFood(Mathf.RoundToInt((float)lastScore * 0.48f));
-				FallXpFoods(Mathf.RoundToInt((float)lastScore * 0.15f));
+				otherPlayer.EatFood(Mathf.RoundToInt(lastScore * 0.48f));
+				FallXpFoods(Mathf.RoundToInt(lastScore * 0.15f));
 				switch (GameManager.instance.currentGameMode)
 				{
 				case GameManager.GameMode.FFA:
