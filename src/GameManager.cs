@@ -304,8 +304,7 @@ public class GameManager : MonoBehaviour
 			case GameMode.Tag:
 				{
 					int maxPerColor = Mathf.CeilToInt((float)playerList.Count / tagModeColorCount);
-					Dictionary<PlayerController.TagModeColor, int> colorCounts = new Dictionary<PlayerController.TagModeColor, int>();
-					colorCounts = System.Enum.GetValues(typeof(PlayerController.TagModeColor)).Cast<PlayerController.TagModeColor>().ToDictionary((PlayerController.TagModeColor t) => t, (PlayerController.TagModeColor z) => 0);
+					Dictionary<PlayerController.TagModeColor, int> colorCounts = System.Enum.GetValues(typeof(PlayerController.TagModeColor)).Cast<PlayerController.TagModeColor>().ToDictionary(t => t, z => 0);
 					for (int i = 0; i < playerList.Count; i++)
 					{
 						PlayerController.TagModeColor tagModeColor = colorCounts.Keys.ElementAt(Random.Range(0, colorCounts.Count));
@@ -361,7 +360,7 @@ public class GameManager : MonoBehaviour
 		mFreeCoinVideoAdsItem.itemSprite = MenuUIManager.instance.videoAdsSprite;
 		MenuUIManager.instance.videoAdsFreeCoinItem = mFreeCoinVideoAdsItem;
 		mFreeCoinItemList.Add(mFreeCoinVideoAdsItem);
-		MenuUIManager.instance.spawnedMyGamesData = MenuUIManager.instance.spawnedMyGamesData.OrderBy((MyGamesData myGames) => myGames.IndexNo).ToList();
+		MenuUIManager.instance.spawnedMyGamesData = MenuUIManager.instance.spawnedMyGamesData.OrderBy(myGames => myGames.IndexNo).ToList();
 		for (int i = 0; i < MenuUIManager.instance.spawnedMyGamesData.Count; i++)
 		{
 			FreeCoinItem mFreeCoinItem = Instantiate(MenuUIManager.instance.freeCoinItemTemplate, Vector2.zero, Quaternion.identity, MenuUIManager.instance.freeCoinPanelContent);
@@ -422,9 +421,8 @@ public class GameManager : MonoBehaviour
 	}
 
 	private void FailedConnectionEndGame()
-    {
-        var internetConnection = CheckInternetConnection();
-		if (!internetConnection)
+	{
+		if (!CheckInternetConnection())
 		{
 			ConnectionLost();
 		}
@@ -450,19 +448,18 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	private void OnApplicationFocus(bool pauseStatus)
-    {
-        var realtimeSinceStartup = Time.realtimeSinceStartup;
-        if (pauseStatus)
+	private void OnApplicationFocus(bool hasFocus)
+	{
+		if (hasFocus)
 		{
-			if (realtimeSinceStartup - lastPauseTime > 8f)
+			if (Time.realtimeSinceStartup - lastPauseTime > 8f)
 			{
 				ConnectionLost();
 			}
 		}
 		else
 		{
-			lastPauseTime = realtimeSinceStartup;
+			lastPauseTime = Time.realtimeSinceStartup;
 		}
 	}
 
@@ -532,12 +529,9 @@ public class GameManager : MonoBehaviour
 				}
 				break;
 		}
-		int coinDivisor = 9;
-		coinDivisor = ((lastScore <= 0 || lastScore >= 15000) ? ((lastScore <= 15000 || lastScore >= 35000) ? 14 : 12) : 9);
+		int coinDivisor = ((lastScore <= 0 || lastScore >= 15000) ? ((lastScore <= 15000 || lastScore >= 35000) ? 14 : 12) : 9);
 		int earnedCoins = Mathf.RoundToInt(lastScore / coinDivisor);
-		var totalCoin = ZPlayerPrefs.GetInt("Coin");
-		totalCoin += earnedCoins;
-		ZPlayerPrefs.SetInt("Coin", totalCoin);
+		ZPlayerPrefs.SetInt("Coin", ZPlayerPrefs.GetInt("Coin") + earnedCoins);
 		MenuUIManager.instance.UpdateCoinText();
 		InGameUIManager.instance.ShowPlayerStatisticPanel(lastScore, totalKills, timeAlive, earnedCoins);
 		CancelInvoke("CheckInternetConnectionInGame");
@@ -580,9 +574,7 @@ public class GameManager : MonoBehaviour
 		yield return w;
 		if (string.IsNullOrEmpty(w.error))
 		{
-			string json = w.text;
-			MyGamesData[] array = JsonHelper.FromJson<MyGamesData>(json);
-			MenuUIManager.instance.spawnedMyGamesData = array.ToList();
+			MenuUIManager.instance.spawnedMyGamesData = JsonHelper.FromJson<MyGamesData>(w.text).ToList();
 			StartCoroutine(InitFreeCoinPanel());
 			yield break;
 		}
@@ -594,7 +586,7 @@ public class GameManager : MonoBehaviour
 
 	public int GetFirstPlayerScore()
 	{
-		List<PlayerController> list = playerList.OrderByDescending((PlayerController player) => player.currentScore).ToList();
-		return Mathf.RoundToInt(list[0].currentScore * 0.32f);
+		List<PlayerController> orderedPlayerList = playerList.OrderByDescending(player => player.currentScore).ToList();
+		return Mathf.RoundToInt(orderedPlayerList[0].currentScore * 0.32f);
 	}
 }

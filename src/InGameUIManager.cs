@@ -284,9 +284,7 @@ public class InGameUIManager : MonoBehaviour
                 }
                 break;
             case GameManager.GameMode.Tag:
-                Dictionary<PlayerController.TagModeColor, int> mTagPlayerCountDictionary = new Dictionary<PlayerController.TagModeColor, int>();
-
-                mTagPlayerCountDictionary = Enum.GetValues(typeof(PlayerController.TagModeColor))
+                Dictionary<PlayerController.TagModeColor, int> mTagPlayerCountDictionary = Enum.GetValues(typeof(PlayerController.TagModeColor))
                     .Cast<PlayerController.TagModeColor>()
                     .ToDictionary(t => t, z => 0);
 
