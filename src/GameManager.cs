@@ -230,26 +230,26 @@ public class GameManager : MonoBehaviour
 		{
 			case GameMode.FFA:
 				{
-					for (int l = 0; l < playerList.Count; l++)
+					for (int i = 0; i < playerList.Count; i++)
 					{
-						if (playerList[l].playerType == PlayerController.PlayerType.AI)
+						if (playerList[i].playerType == PlayerController.PlayerType.AI)
 						{
-							playerList[l].gameObject.SetActive(false);
-							ChangeAiNickname(playerList[l]);
-							playerList[l].gameObject.SetActive(true);
+							playerList[i].gameObject.SetActive(false);
+							ChangeAiNickname(playerList[i]);
+							playerList[i].gameObject.SetActive(true);
 							int skinIndex = ((Random.value > 0.35f) ? Random.Range(0, MenuUIManager.instance.skinItemDatas.Length) : 0);
 							int knifeIndex = ((Random.value > 0.35f) ? Random.Range(0, MenuUIManager.instance.knifeItemDatas.Length) : 0);
 							int fontIndex = ((Random.value > 0.35f) ? Random.Range(0, MenuUIManager.instance.fontItemDatas.Length) : 0);
-							playerList[l].eyeRenderer.sprite = MenuUIManager.instance.skinItemDatas[skinIndex].skinSprite;
-							for (int m = 0; m < playerList[l].knives.Length; m++)
+							playerList[i].eyeRenderer.sprite = MenuUIManager.instance.skinItemDatas[skinIndex].skinSprite;
+							for (int j = 0; j < playerList[i].knives.Length; j++)
 							{
-								playerList[l].knives[m].thisRenderer.sprite = MenuUIManager.instance.knifeItemDatas[knifeIndex].knifeSprite;
+								playerList[i].knives[j].thisRenderer.sprite = MenuUIManager.instance.knifeItemDatas[knifeIndex].knifeSprite;
 							}
-							playerList[l].nickNameTextMesh.font = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue;
-							playerList[l].nickNameTextMesh.GetComponent<MeshRenderer>().material = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue.material;
-							playerList[l].isChangeMode = true;
-							playerList[l].Initialize();
-							SetRandomAiInfo(playerList[l], 5000);
+							playerList[i].nickNameTextMesh.font = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue;
+							playerList[i].nickNameTextMesh.GetComponent<MeshRenderer>().material = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue.material;
+							playerList[i].isChangeMode = true;
+							playerList[i].Initialize();
+							SetRandomAiInfo(playerList[i], 5000);
 						}
 					}
 					break;
@@ -257,46 +257,46 @@ public class GameManager : MonoBehaviour
 			case GameMode.Teams:
 				{
 					int teamSize = Mathf.RoundToInt(playerList.Count / 2);
-					PlayerController.TeamModeColor currentTeamModeColor;
-					PlayerController.TeamModeColor teamModeColor;
+					PlayerController.TeamModeColor firstTeamColor;
+					PlayerController.TeamModeColor secondTeamColor;
 					if (Random.value > 0.5f)
 					{
-						currentTeamModeColor = PlayerController.TeamModeColor.Blue;
-						teamModeColor = PlayerController.TeamModeColor.Red;
+						firstTeamColor = PlayerController.TeamModeColor.Blue;
+						secondTeamColor = PlayerController.TeamModeColor.Red;
 					}
 					else
 					{
-						currentTeamModeColor = PlayerController.TeamModeColor.Red;
-						teamModeColor = PlayerController.TeamModeColor.Blue;
+						firstTeamColor = PlayerController.TeamModeColor.Red;
+						secondTeamColor = PlayerController.TeamModeColor.Blue;
 					}
-					for (int k = 0; k < playerList.Count; k++)
+					for (int i = 0; i < playerList.Count; i++)
 					{
-						if (k < teamSize)
+						if (i < teamSize)
 						{
-							playerList[k].currentTeamModeColor = currentTeamModeColor;
+							playerList[i].currentTeamModeColor = firstTeamColor;
 						}
 						else
 						{
-							playerList[k].currentTeamModeColor = teamModeColor;
+							playerList[i].currentTeamModeColor = secondTeamColor;
 						}
-						if (playerList[k].playerType == PlayerController.PlayerType.AI)
+						if (playerList[i].playerType == PlayerController.PlayerType.AI)
 						{
-							playerList[k].gameObject.SetActive(false);
-							ChangeAiNickname(playerList[k]);
-							playerList[k].gameObject.SetActive(true);
+							playerList[i].gameObject.SetActive(false);
+							ChangeAiNickname(playerList[i]);
+							playerList[i].gameObject.SetActive(true);
 							int skinIndex = ((Random.value > 0.35f) ? Random.Range(0, MenuUIManager.instance.skinItemDatas.Length) : 0);
 							int knifeIndex = ((Random.value > 0.35f) ? Random.Range(0, MenuUIManager.instance.knifeItemDatas.Length) : 0);
 							int fontIndex = ((Random.value > 0.35f) ? Random.Range(0, MenuUIManager.instance.fontItemDatas.Length) : 0);
-							playerList[k].eyeRenderer.sprite = MenuUIManager.instance.skinItemDatas[skinIndex].skinSprite;
-							for (int l = 0; l < playerList[k].knives.Length; l++)
+							playerList[i].eyeRenderer.sprite = MenuUIManager.instance.skinItemDatas[skinIndex].skinSprite;
+							for (int j = 0; j < playerList[i].knives.Length; j++)
 							{
-								playerList[k].knives[l].thisRenderer.sprite = MenuUIManager.instance.knifeItemDatas[knifeIndex].knifeSprite;
+								playerList[i].knives[j].thisRenderer.sprite = MenuUIManager.instance.knifeItemDatas[knifeIndex].knifeSprite;
 							}
-							playerList[k].nickNameTextMesh.font = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue;
-							playerList[k].nickNameTextMesh.GetComponent<MeshRenderer>().material = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue.material;
-							playerList[k].isChangeMode = true;
-							playerList[k].Initialize();
-							SetRandomAiInfo(playerList[k], 5000);
+							playerList[i].nickNameTextMesh.font = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue;
+							playerList[i].nickNameTextMesh.GetComponent<MeshRenderer>().material = MenuUIManager.instance.fontItemDatas[fontIndex].fontValue.material;
+							playerList[i].isChangeMode = true;
+							playerList[i].Initialize();
+							SetRandomAiInfo(playerList[i], 5000);
 						}
 					}
 					break;
