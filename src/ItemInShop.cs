@@ -225,7 +225,7 @@ public class ItemInShop : MonoBehaviour
 
         if(buyButton.gameObject.activeInHierarchy)
         {
-            for (int i = 1; i <= System.Convert.ToInt32(PurchaseType.Twitter); i++)
+            for (int i = 1; i <= (int)PurchaseType.Twitter; i++)
             {
                 if (mItemIndex == i)
                 {
@@ -286,7 +286,7 @@ public class ItemInShop : MonoBehaviour
         switch (itemType)
         {
             case ItemType.Skin:
-                if (purchaseIndex == 0)
+                if ((PurchaseType)purchaseIndex == PurchaseType.Coin)
                 {
                     if (mCurrentCoin >= skinItemData.skinPrice)
                     {
@@ -313,7 +313,7 @@ public class ItemInShop : MonoBehaviour
                 }
                 break;
             case ItemType.Font:
-                if (purchaseIndex == 0)
+                if ((PurchaseType)purchaseIndex == PurchaseType.Coin)
                 {
                     if (mCurrentCoin >= fontItemData.fontPrice)
                     {
@@ -342,7 +342,7 @@ public class ItemInShop : MonoBehaviour
             case ItemType.FreeCoin:
                 break;
             case ItemType.Knife:
-                if (purchaseIndex == 0)
+                if ((PurchaseType)purchaseIndex == PurchaseType.Coin)
                 {
                     if (mCurrentCoin >= knifeItemData.knifePrice)
                     {
@@ -373,26 +373,26 @@ public class ItemInShop : MonoBehaviour
         }
 
 
-        switch (purchaseIndex)
+        switch ((PurchaseType)purchaseIndex)
         {
-            case 0:
+            case PurchaseType.Coin:
                 break;
-            case 1:
+            case PurchaseType.GooglePlayStore:
                 Application.OpenURL(GameManager.instance.googlePlayStoreUrl);
                 break;
-            case 2:
+            case PurchaseType.AppStore:
                 Application.OpenURL(GameManager.instance.AppStoreUrl);
                 break;
-            case 3:
+            case PurchaseType.Facebook:
                 Application.OpenURL(GameManager.instance.facebookUrl);
                 break;
-            case 4:
+            case PurchaseType.Youtube:
                 Application.OpenURL(GameManager.instance.youtubeURL);
                 break;
-            case 5:
+            case PurchaseType.Instagram:
                 Application.OpenURL(GameManager.instance.instagramUrl);
                 break;
-            case 6:
+            case PurchaseType.Twitter:
                 Application.OpenURL(GameManager.instance.twitterUrl);
                 break;
             default:

@@ -850,7 +850,7 @@ public class MenuUIManager : MonoBehaviour
         newValue--;
         if (newValue < 0)
         {
-            newValue = 2;
+            newValue = (int) GameManager.GameMode.Last - 1;
         }
 
         GameManager.instance.currentGameMode = (GameManager.GameMode) newValue;
@@ -862,7 +862,7 @@ public class MenuUIManager : MonoBehaviour
     {
         var newValue = (int) GameManager.instance.currentGameMode;
         newValue++;
-        if (newValue >= 3)
+        if (newValue >= (int) GameManager.GameMode.Last)
         {
             newValue = 0;
         }
