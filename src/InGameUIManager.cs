@@ -201,13 +201,13 @@ public class InGameUIManager : MonoBehaviour
         {
             case GameManager.GameMode.FFA:
                 List<PlayerController> mFFAOrderedPlayerList = GameManager.instance.playerList.OrderByDescending(player => player.currentScore).ToList();
-                Boolean mIsUsing = false;
+                Boolean mIsPlayerInTopList = false;
                 for (int i = 0; i < (scoreBarCount - 1); i++)
                 {
                     scoreBarTexts[i].text = string.Format(scoreBoardTextFormat, i + 1, mFFAOrderedPlayerList[i].name, mFFAOrderedPlayerList[i].currentScore);
                     if (mFFAOrderedPlayerList[i].playerType == PlayerController.PlayerType.Player)
                     {
-                        mIsUsing = true;
+                        mIsPlayerInTopList = true;
                         scoreBarTexts[i].color = Color.green;
                     }
                     else
@@ -215,29 +215,29 @@ public class InGameUIManager : MonoBehaviour
                         scoreBarTexts[i].color = Color.white;
                     }
                 }
-                int mIndex = mFFAOrderedPlayerList.IndexOf(GameManager.instance.playerInGame) + 1;
-                if (mIsUsing)
+                int mPlayerRank = mFFAOrderedPlayerList.IndexOf(GameManager.instance.playerInGame) + 1;
+                if (mIsPlayerInTopList)
                 {
                     scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, scoreBarCount, mFFAOrderedPlayerList[scoreBarCount - 1].name, mFFAOrderedPlayerList[scoreBarCount - 1].currentScore);
                     scoreBarTexts[scoreBarCount - 1].color = Color.white;
                 }
                 else
                 {
-                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, mIndex, GameManager.instance.playerInGame.name, GameManager.instance.playerInGame.currentScore);
+                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, mPlayerRank, GameManager.instance.playerInGame.name, GameManager.instance.playerInGame.currentScore);
                     scoreBarTexts[scoreBarCount - 1].color = Color.green;
                 }
 
                 break;
             case GameManager.GameMode.Teams:
                 List<PlayerController> mTeamOrderedPlayerList = GameManager.instance.playerList.OrderByDescending(player => player.currentScore).ToList();
-                Boolean mIsUsing2 = false;
+                Boolean mIsPlayerInTeamsTopList = false;
 
                 for (int i = 0; i < (scoreBarCount - 1); i++)
                 {
                     scoreBarTexts[i].text = string.Format(scoreBoardTextFormat, i + 1, mTeamOrderedPlayerList[i].name, mTeamOrderedPlayerList[i].currentScore);
                     if (mTeamOrderedPlayerList[i].playerType == PlayerController.PlayerType.Player)
                     {
-                        mIsUsing2 = true;
+                        mIsPlayerInTeamsTopList = true;
                         scoreBarTexts[i].color = Color.green;
                     }
                     else
@@ -255,8 +255,8 @@ public class InGameUIManager : MonoBehaviour
                     }
                 }
 
-                int mIndex2 = mTeamOrderedPlayerList.IndexOf(GameManager.instance.playerInGame) + 1;
-                if (mIsUsing2)
+                int mTeamsPlayerRank = mTeamOrderedPlayerList.IndexOf(GameManager.instance.playerInGame) + 1;
+                if (mIsPlayerInTeamsTopList)
                 {
                     scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, scoreBarCount, mTeamOrderedPlayerList[scoreBarCount - 1].name, mTeamOrderedPlayerList[scoreBarCount - 1].currentScore);
                     scoreBarTexts[scoreBarCount - 1].color = Color.white;
@@ -271,7 +271,7 @@ public class InGameUIManager : MonoBehaviour
                 }
                 else
                 {
-                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, mIndex2, GameManager.instance.playerInGame.name, GameManager.instance.playerInGame.currentScore);
+                    scoreBarTexts[scoreBarCount - 1].text = string.Format(scoreBoardTextFormat, mTeamsPlayerRank, GameManager.instance.playerInGame.name, GameManager.instance.playerInGame.currentScore);
                     scoreBarTexts[scoreBarCount - 1].color = Color.green;
                     if (GameManager.instance.playerInGame.currentTeamModeColor == PlayerController.TeamModeColor.Blue)
                     {
