@@ -777,7 +777,6 @@ public class MenuUIManager : MonoBehaviour
     public Sprite LoadNewSprite(byte[] fileData, float PixelsPerUnit = 100.0f)
     {
         var spriteTexture = new Texture2D(2, 2);
-        var newSprite = new Sprite();
         Texture2D tempTexture = null;
 
         if (spriteTexture.LoadImage(fileData)) //..this will auto-resize the texture dimensions.
@@ -787,7 +786,7 @@ public class MenuUIManager : MonoBehaviour
 
         if (tempTexture == null) return null;
 
-        newSprite = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), new Vector2(0, 0), PixelsPerUnit);
+        var newSprite = Sprite.Create(tempTexture, new Rect(0, 0, tempTexture.width, tempTexture.height), new Vector2(0, 0), PixelsPerUnit);
 
         return newSprite;
     }
