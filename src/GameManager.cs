@@ -344,11 +344,11 @@ public class GameManager : MonoBehaviour
 		if (MenuUIManager.instance.freeCoinPanelContent.childCount > 0)
 		{
 			Transform[] componentsInChildren = MenuUIManager.instance.freeCoinPanelContent.GetComponentsInChildren<Transform>();
-			for (int k = 0; k < componentsInChildren.Length; k++)
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				if (componentsInChildren[k] != MenuUIManager.instance.freeCoinPanelContent)
+				if (componentsInChildren[i] != MenuUIManager.instance.freeCoinPanelContent)
 				{
-					Destroy(componentsInChildren[k].gameObject);
+					Destroy(componentsInChildren[i].gameObject);
 				}
 			}
 		}
@@ -395,20 +395,20 @@ public class GameManager : MonoBehaviour
 				mFreeCoinItem.gameObject.SetActive(false);
 			}
 		}
-		for (int j = 0; j < mFreeCoinItemList.Count; j += MenuUIManager.instance.freeCoinPanelItemCountOnView)
+		for (int i = 0; i < mFreeCoinItemList.Count; i += MenuUIManager.instance.freeCoinPanelItemCountOnView)
 		{
 			FreeCoinPanelContentData freeCoinPanelContentData = new FreeCoinPanelContentData();
-			if (mFreeCoinItemList.Count - j >= MenuUIManager.instance.freeCoinPanelItemCountOnView)
+			if (mFreeCoinItemList.Count - i >= MenuUIManager.instance.freeCoinPanelItemCountOnView)
 			{
 				freeCoinPanelContentData.freeCoinItem = new FreeCoinItem[MenuUIManager.instance.freeCoinPanelItemCountOnView];
 			}
 			else
 			{
-				freeCoinPanelContentData.freeCoinItem = new FreeCoinItem[mFreeCoinItemList.Count - j];
+				freeCoinPanelContentData.freeCoinItem = new FreeCoinItem[mFreeCoinItemList.Count - i];
 			}
-			for (int m = 0; m < freeCoinPanelContentData.freeCoinItem.Length; m++)
+			for (int j = 0; j < freeCoinPanelContentData.freeCoinItem.Length; j++)
 			{
-				freeCoinPanelContentData.freeCoinItem[m] = mFreeCoinItemList[m + j];
+				freeCoinPanelContentData.freeCoinItem[j] = mFreeCoinItemList[j + i];
 			}
 			MenuUIManager.instance.spawnedFreeCoinItem.Add(freeCoinPanelContentData);
 		}
