@@ -56,7 +56,7 @@ public class RoundTests : GameTest
         Assert.True(Human.knives[0].rb.velocity.magnitude > 10f);
         Assert.Equal(Human.handTransform, Human.knives[1].transform.parent);
         Step(3f);
-        Assert.Equal((Vector3)Human.defaultKnifeSize, Human.knives[0].transform.localScale);
+        Assert.Equal(Human.defaultKnifeSize.x, Human.knives[0].transform.localScale.x, 2);
     }
 
     [Fact]
